@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The driver in the car prefab.
+/// </summary>
+public class Stickman : MonoBehaviour {
+}
