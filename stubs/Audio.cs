@@ -12,8 +12,7 @@ namespace UnityEngine {
         public float pitch = 1;
         public bool loop;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
-        public bool isPlaying;
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 }
 

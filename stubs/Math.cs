@@ -10,7 +10,6 @@ namespace UnityEngine {
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3 {
@@ -62,7 +61,6 @@ namespace UnityEngine {
         public static Color clear => new Color(0, 0, 0, 0);
         public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
         public static bool operator !=(Color p, Color q) => !(p == q);
-        public override string ToString() => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
     }
 #pragma warning restore CS0660, CS0661
 

@@ -25,7 +25,7 @@ public class GameTests {
     GameScene NewScene() {
         Engine.Restart();
         foreach (var field in typeof(Car).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
-            if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.DeclaringType.ContainsGenericParameters)
+            if (typeof(Delegate).IsAssignableFrom(field.FieldType))
                 field.SetValue(null, null);
         Car.CarLose += (c, reason) => losses.Add(reason);
         var s = new GameScene();
