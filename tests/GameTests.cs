@@ -262,7 +262,8 @@ public class GameTests {
     public void AWheelOnTheRoadIsOnTheGroundAndASlippingWheelRaisesDust() {
         Run("press 960 540", "frames 1", "release");
         var road = Object.FindObjectOfType<Road>().gameObject;
-        var (back, front) = (Parts<Wheel>()[0], Parts<Wheel>()[1]);
+        var wheels = Parts<Wheel>();
+        var (back, front) = (wheels[0], wheels[1]);
         front.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = scene.Hills.gameObject });
         back.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = road });
         Run("frames 1");
