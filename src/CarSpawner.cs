@@ -19,6 +19,11 @@ public class CarSpawner : MonoBehaviourSingleton<CarSpawner> {
         RoadDrawer.OnBeginDraw += OnBeginDraw;
     }
 
+    public void OnDestroy() {
+        GameController.OnGameReset -= OnGameReset;
+        RoadDrawer.OnBeginDraw -= OnBeginDraw;
+    }
+
     public void Start() {
         SpawnCar();
         // The car starts with its engine off. Drawing a road starts the engine.

@@ -15,7 +15,7 @@ public class CinemachineController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Subscriptions are made but never removed here.
+    /// Subscriptions are made here and removed in OnDestroy.
     /// </summary>
     public void Start() {
         CarSpawner.OnCarSpawn += OnCarSpawn;
@@ -31,6 +31,12 @@ public class CinemachineController : MonoBehaviour {
         points[3] = new Vector2(100.0f, -GameController.Instance.Settings.WorldHeight / 2);
 
         CMBorder.points = points;
+    }
+
+    public void OnDestroy() {
+        CarSpawner.OnCarSpawn -= OnCarSpawn;
+        Car.CarLose -= CarLose;
+        RoadDrawer.OnBeginDraw -= OnBeginDraw;
     }
 
     private void OnBeginDraw(Road road) {

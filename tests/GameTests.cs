@@ -113,6 +113,10 @@ public class GameTests {
 
     [Fact]
     public void UpgradesChargeTheLevelBeforeSaveAndApplyTheirCurves() {
+        var panel = Object.FindObjectOfType<NameAndUpgradesUI>();
+        panel.gameObject.SetActive(false);
+        panel.gameObject.SetActive(true);
+        Assert.Single(CarSpawner.OnCarSpawn.GetInvocationList(), d => d.Target == (object)panel);
         Game.Coins = 86;
         Assert.True(scene.Click("Engine"));
         Assert.True(scene.Click("Tire"));
@@ -219,6 +223,10 @@ public class GameTests {
         Assert.Equal(new Vector3(3, 2, -25), scene.MainCamera.transform.position);
         scene.Spawner.SpawnCar();
         Assert.Same(Car.Rigidbody.transform, scene.VirtualCamera.Follow);
+        var camera = scene.VirtualCamera;
+        Object.Destroy(camera.gameObject);
+        scene.Spawner.SpawnCar();
+        Assert.NotSame(Car.Rigidbody.transform, camera.Follow);
     }
 
     [Fact]
