@@ -24,7 +24,7 @@ public class FitScreen : MonoBehaviour {
         // relative to the camera.
         Camera.main.CalculateFrustumCorners(new Rect(0, 0, 1, 1), Renderer.transform.position.z - Camera.main.transform.position.z, Camera.MonoOrStereoscopicEye.Mono, m_frustumCorners);
 
-        Vector2 num = GetFitScreenAmount(Renderer);
+        Vector2 fitAmount = GetFitScreenAmount(Renderer);
 
         startPosition= Renderer.transform.position;
         camPrevPosition = camStartPosition = Camera.main.transform.position;
@@ -32,7 +32,7 @@ public class FitScreen : MonoBehaviour {
             
         // Width that fits gives floor(view / tile) + 1 copies in total, plus the original. A view
         // 30 wide with 10-wide tiles creates 4 extras.
-        for(int i = 0; i < num.x; i++) {
+        for(int i = 0; i < fitAmount.x; i++) {
             var newR = Instantiate(Renderer, transform, true);
             var last = m_renderers[m_renderers.Count - 1];
             newR.transform.position = new Vector3(last.transform.position.x + last.bounds.size.x, last.transform.position.y, last.transform.position.z);
@@ -86,10 +86,10 @@ public class FitScreen : MonoBehaviour {
         // The sums assume the camera sits between the corners, so they give the full visible
         // extent.
         float frustumWidth = Mathf.Abs(m_frustumCorners[0].x) + Mathf.Abs(m_frustumCorners[3].x);
-        float frustomHight = Mathf.Abs(m_frustumCorners[0].y) + Mathf.Abs(m_frustumCorners[1].y);
+        float frustumHeight = Mathf.Abs(m_frustumCorners[0].y) + Mathf.Abs(m_frustumCorners[1].y);
 
         int fitX = Mathf.FloorToInt(frustumWidth / r.bounds.size.x) + 1;
-        int fitY = Mathf.FloorToInt(frustomHight / r.bounds.size.y) + 1;
+        int fitY = Mathf.FloorToInt(frustumHeight / r.bounds.size.y) + 1;
 
         return new Vector2(fitX, fitY);
     }
