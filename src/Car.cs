@@ -61,9 +61,9 @@ public class Car : MonoBehaviour {
     /// Upgrade levels range from 1 to 20. Every curve below maps a level to t = (level - 1) / 19,
     /// so level 1 gives the Min value and level 20 gives the Max value.
     /// </summary>
-    CodeStage.AntiCheat.ObscuredTypes.ObscuredInt m_engineLevel = 1;
-    CodeStage.AntiCheat.ObscuredTypes.ObscuredInt m_tiresLevel = 1;
-    CodeStage.AntiCheat.ObscuredTypes.ObscuredInt m_suspensionLevel = 1;
+    ObscuredInt m_engineLevel = 1;
+    ObscuredInt m_tiresLevel = 1;
+    ObscuredInt m_suspensionLevel = 1;
 
     public int EngineLevel => m_engineLevel;
     public int TiresLevel => m_tiresLevel;

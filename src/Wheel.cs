@@ -47,7 +47,7 @@ public class Wheel : MonoBehaviour {
     {
         // Only the Road and Wall layers count as ground. The layer index is shifted into a bit to
         // test against the mask.
-        if((LayerMask.GetMask(new string[] { "Road", "Wall" }) & (1 << collision.gameObject.layer)) != 0)
+        if((LayerMask.GetMask("Road", "Wall") & (1 << collision.gameObject.layer)) != 0)
         {
             Ground = true;
         }
@@ -55,7 +55,7 @@ public class Wheel : MonoBehaviour {
 
     private void OnCollisionStay2D(Collision2D collision)
     {
-        if ((LayerMask.GetMask(new string[] { "Road", "Wall" }) & (1 << collision.gameObject.layer)) != 0)
+        if ((LayerMask.GetMask("Road", "Wall") & (1 << collision.gameObject.layer)) != 0)
         {
             Ground = true;
         }
@@ -63,7 +63,7 @@ public class Wheel : MonoBehaviour {
 
     private void OnCollisionExit2D(Collision2D collision)
     {
-        if ((LayerMask.GetMask(new string[] { "Road", "Wall" }) & (1 << collision.gameObject.layer)) != 0)
+        if ((LayerMask.GetMask("Road", "Wall") & (1 << collision.gameObject.layer)) != 0)
         {
             // Leaving any Road or Wall collider clears Ground. A remaining contact sets it again
             // on the next Stay call.
